@@ -29,6 +29,8 @@ public class PlanRobotPath : MonoBehaviour
         SetDesired_yawV_deg = Random.Range(30f, 90f);
         SetDesired_pitchV_deg = Random.Range(20f, 60f);
         LastEuler = transform.eulerAngles;
+        PlannedLine_render = GetComponent<LineRenderer>();
+        ReadDataFile();
     }
 
     void Update()

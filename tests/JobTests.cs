@@ -41,6 +41,7 @@ public class JobTests : IDisposable
         Assert.True(plan.transform.position.z > 1f);
     }
 
+    // No recording is there, so ReadDataFile fails in Start and the robot must steer all the same.
     [Fact]
     public void RobotIsPilotedAfterSpace()
     {
@@ -68,6 +69,21 @@ public class JobTests : IDisposable
         Assert.InRange(plan.UB_trial[0].localEulerAngles.y, 225f, 248.5f);
         Assert.InRange(plan.LR_trial[0].localEulerAngles.x, 316.5f, 345.7f);
         Assert.StartsWith("Depth: -", plan.Message_mesh.text);
+    }
+
+    [Fact]
+    public void PlannedPathIsReadFromACopiedRecording()
+    {
+        List<Vector3> recorded = Record(2700);
+        PlayerLoop.DestroyAll();
+        File.Copy(Recording, Recording.Replace("PathData", "PathData_2117"));
+        LineRenderer line = Program.Build("PlanRobotPath").GetComponent<LineRenderer>();
+        Program.Play("1");
+        Assert.Equal(133, line.positionCount);
+        for (int n = 0; n < 133; n++)
+        {
+            Assert.True(Vector3.Magnitude(line.GetPosition(n) - recorded[n]) < 0.018f);
+        }
     }
 
     [Fact]
