@@ -259,7 +259,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Console.WriteLine(e.InnerException);
+                Debug.Log(e.InnerException);
             }
         }
     }
