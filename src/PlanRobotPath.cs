@@ -235,7 +235,7 @@ public class PlanRobotPath : MonoBehaviour
         else if (1f == input.y)
         {
             // Input y is 1 after the sign flip; pitch grows until eulerAngles.x reaches Max_Pitch.
-            pitchStep = euler.x >= Max_Pitch ? 0f : SetDesired_pitchV_deg * Time.deltaTime;
+            pitchStep = euler.x >= Max_Pitch && euler.x < 180f ? 0f : SetDesired_pitchV_deg * Time.deltaTime;
         }
         else if (euler.x <= 360f - Max_Pitch && euler.x > 180f)
         {

@@ -27,7 +27,7 @@ public class RemoteAgent : MonoBehaviour
         Agent_contr = new DefineAction();
         Agent_contr.Enable();
         Current_post = transform.position;
-        Saved_pathFile = File.OpenWrite("I:\\Unity3D_project\\Illustrate1218_AUVControl\\DataRun\\PathData.bin");
+        Saved_pathFile = File.Create("I:\\Unity3D_project\\Illustrate1218_AUVControl\\DataRun\\PathData.bin");
         // The starting position is written first, so the file always has at least one point.
         SavePosition(Current_post);
         SetDesired_yawV_deg = Random.Range(30f, 120f);
@@ -82,7 +82,7 @@ public class RemoteAgent : MonoBehaviour
         }
         else if (1f == input.y)
         {
-            pitchStep = euler.x >= Max_Pitch ? 0f : SetDesired_pitchV_deg * Time.deltaTime;
+            pitchStep = euler.x >= Max_Pitch && euler.x < 180f ? 0f : SetDesired_pitchV_deg * Time.deltaTime;
         }
         else if (euler.x <= 360f - Max_Pitch && euler.x > 180f)
         {

@@ -103,6 +103,7 @@ public class JobTests : IDisposable
         TextWriter output = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
+        File.WriteAllBytes(Recording, new byte[6000]);
         List<Vector3> recorded = Record(100);
         PlayerLoop.DestroyAll();
         Console.SetOut(output);
@@ -135,7 +136,8 @@ public class JobTests : IDisposable
     }
 
     /// <summary>
-    /// S dives and W climbs to within one step of maxPitch; released, the pitch levels to exactly 0.
+    /// S dives and W climbs to within one step of maxPitch; released, the pitch levels to exactly 0; S
+    /// turns a climb back at once.
     /// </summary>
     private static void AssertPitchHeldAndLevelled(Transform robot, float maxPitch, float maxStep)
     {
@@ -145,6 +147,8 @@ public class JobTests : IDisposable
         Assert.Equal(0f, robot.eulerAngles.x);
         Program.Play("300 w");
         Assert.InRange(robot.eulerAngles.x, 360f - maxPitch - maxStep, 360.01f - maxPitch);
+        Program.Play("10 s");
+        Assert.True(robot.eulerAngles.x > 360.01f - maxPitch);
     }
 
     private static PlanRobotPath StartPlan()
