@@ -12,14 +12,14 @@ public class test_rotationSelf : MonoBehaviour
     void Update()
     {
         // Sweeps fin pitch between -135 and 45 degrees, over a period of about 63 seconds.
-        float UU = Mathf.Sin(0.1f * Time.time);
-        float VV = -45f + 90f * UU;
-        Vector3 GG;
-        GG.x = VV;
-        GG.y = 270f;
-        GG.z = 90f;
-        transform.localEulerAngles = GG;
-        // Logs the angles Unity reports back, which may differ from GG after normalisation.
+        float wave = Mathf.Sin(0.1f * Time.time);
+        float finPitch = -45f + 90f * wave;
+        Vector3 angles;
+        angles.x = finPitch;
+        angles.y = 270f;
+        angles.z = 90f;
+        transform.localEulerAngles = angles;
+        // Logs the angles Unity reports back, which may differ from the set angles after normalisation.
         Debug.Log(transform.localEulerAngles);
     }
 }
