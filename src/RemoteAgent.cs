@@ -15,7 +15,7 @@ public class RemoteAgent : MonoBehaviour
     private int Count_setPoint;
     private float Maximum_XZ = 1000f;
     /// <summary>
-    /// Min_depth and Max_depth are not used in the shown code.
+    /// Min_depth and Max_depth are not used.
     /// </summary>
     private float Min_depth = -10f;
     private float Max_depth = -90f;
